@@ -54,7 +54,7 @@ public class QRReader : MonoBehaviour
         }
         Background.texture = backCam;
         // Keeps the preview from stretching, whatever size the camera really delivers.
-        float ratio = (float)backCam.width / (float)backCam.height;
+        float ratio = (float)backCam.width / backCam.height;
         Fit.aspectRatio = ratio;
 
         float ScaleY = backCam.videoVerticallyMirrored ? -1f : 1f;
