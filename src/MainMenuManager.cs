@@ -38,11 +38,11 @@ public class MainMenuManager : MonoBehaviour
         // (status 1).
         RenewBtn.SetActive((dataCenter.UserInfo.MissionStatus[0] == 1 &&
             dataCenter.UserInfo.MissionStatus[1] == 1 &&
-            dataCenter.UserInfo.MissionStatus[2] == 1) == true && StartMenu[1].activeSelf);
+            dataCenter.UserInfo.MissionStatus[2] == 1) && StartMenu[1].activeSelf);
         // The reset button shows when any mission is failed (status 2).
         ResetBtn.SetActive((dataCenter.UserInfo.MissionStatus[0] == 2 ||
             dataCenter.UserInfo.MissionStatus[1] == 2 ||
-            dataCenter.UserInfo.MissionStatus[2] == 2) == true && StartMenu[1].activeSelf);
+            dataCenter.UserInfo.MissionStatus[2] == 2) && StartMenu[1].activeSelf);
     }
     public void SetStatus()
     {
